@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class invertScale : MonoBehaviour {
+	
+	public void Start () {
+		Vector3 scale = transform.localScale;
+		scale.x = scale.x *(1 /transform.parent.localScale.x); scale.y = scale.y * (1/transform.parent.localScale.y); scale.z = scale.z *(1 /transform.parent.localScale.z); 
+		transform.localScale = scale;
+	}
+}
