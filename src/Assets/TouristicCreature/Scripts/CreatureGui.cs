@@ -213,7 +213,7 @@ public class CreatureGui : MonoBehaviour {
 				for( i=0;i<80;i++)
 		 		{
 						
-				GenomeEvolver.newOffsprings(new Genome[] {CreatureCare.activeCreature.genome} ,Root.fresh ,-1000f,Root.TOPOENABLED);
+				StartCoroutine(GenomeEvolver.newOffsprings(new Genome[] {CreatureCare.activeCreature.genome} ,Root.fresh ,-1000f,Root.TOPOENABLED));
 						
 				}
 				
