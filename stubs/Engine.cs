@@ -43,9 +43,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Loads a scene now, as the player does with the first one.
+		// Starts the player anew with a scene, loaded now.
 		public static void Load(string name)
 		{
+			foreach (GameObject go in scene.ToArray())
+			{
+				Destroy(go);
+			}
+			running = true;
 			pendingLevel = name;
 			EndFrame();
 		}
