@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, MethodInfo[]> methods = new Dictionary<Type, MethodInfo[]>();
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		internal static readonly List<GameObject> scene = new List<GameObject>();
-		static readonly List<(MonoBehaviour owner, MethodInfo method, float next, float rate)> invokes = new List<(MonoBehaviour, MethodInfo, float, float)>();
+		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
 		static bool loading;
 		internal static string pendingLevel;
@@ -118,33 +118,22 @@ namespace UnityEngine
 			{
 				return;
 			}
-			foreach (Component c in Components())
-			{
-				if (!c.started && c.awoken && c.alive && Enabled(c))
-				{
-					c.started = true;
-					Call(c, StartMessage);
-				}
-			}
+			StartAll();
 			Broadcast(FixedUpdateMessage);
 			Rigidbody.Step();
 			Broadcast(UpdateMessage);
-			foreach (var invoke in invokes.ToArray())
+			invokes.RemoveAll(invoke => !invoke.owner.alive);
+			foreach (Invocation invoke in invokes.ToArray())
 			{
-				int i = invokes.IndexOf(invoke);
-				if (!invoke.owner.alive)
+				if (invoke.next <= time)
 				{
-					invokes.RemoveAt(i);
-				}
-				else if (invoke.next <= time)
-				{
-					invokes[i] = (invoke.owner, invoke.method, invoke.next + invoke.rate, invoke.rate);
+					invoke.next += invoke.rate;
 					Run(() => invoke.method.Invoke(invoke.owner, null));
 				}
 			}
 			foreach (var routine in routines.ToArray())
 			{
-				if (!routine.owner.alive || !Run(() => routine.routine.MoveNext()))
+				if (!routine.owner.alive || !Run(routine.routine.MoveNext))
 				{
 					routines.Remove(routine);
 				}
@@ -188,13 +177,19 @@ namespace UnityEngine
 				{
 					Awake(go);
 				}
-				foreach (Component c in Components())
+				StartAll();
+			}
+		}
+
+		// Start, before the first Update of each component that is awake.
+		static void StartAll()
+		{
+			foreach (Component c in Components())
+			{
+				if (!c.started && c.awoken && c.alive && Enabled(c))
 				{
-					if (!c.started && c.alive && Enabled(c))
-					{
-						c.started = true;
-						Call(c, StartMessage);
-					}
+					c.started = true;
+					Call(c, StartMessage);
 				}
 			}
 		}
@@ -262,7 +257,7 @@ namespace UnityEngine
 				{
 					e = e.InnerException;
 				}
-				string frame = Array.Find(e.StackTrace?.Split('\n') ?? new string[0], l => !l.Contains(" System.") && !l.Contains(" UnityScript.")) ?.Trim();
+				string frame = Array.Find(e.StackTrace?.Split('\n') ?? new string[0], l => !l.Contains(" System.") && !l.Contains(" UnityScript."))?.Trim();
 				Debug.Log(e.GetType().Name + ": " + e.Message + " " + frame);
 				return false;
 			}
@@ -306,7 +301,15 @@ namespace UnityEngine
 		internal static void InvokeRepeating(MonoBehaviour owner, string name, float delay, float rate)
 		{
 			MethodInfo method = owner.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
-			invokes.Add((owner, method, time + delay, rate));
+			invokes.Add(new Invocation { owner = owner, method = method, next = time + delay, rate = rate });
+		}
+
+		sealed class Invocation
+		{
+			public MonoBehaviour owner;
+			public MethodInfo method;
+			public float next;
+			public float rate;
 		}
 	}
 

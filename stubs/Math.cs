@@ -8,12 +8,6 @@ namespace UnityEngine
 	{
 		public float x;
 		public float y;
-
-		public Vector2(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-		}
 	}
 
 	public struct Vector3
@@ -54,11 +48,8 @@ namespace UnityEngine
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-
-		public override string ToString() => "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
 	}
 
 	public struct Quaternion
@@ -105,7 +96,7 @@ namespace UnityEngine
 
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
@@ -195,19 +186,11 @@ namespace UnityEngine
 		}
 	}
 
+	// Where a control would be drawn; nothing is drawn.
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
-		public float height;
-
 		public Rect(float x, float y, float width, float height)
 		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
 		}
 	}
 
@@ -236,7 +219,6 @@ namespace UnityEngine
 		public static float Abs(float value) => Math.Abs(value);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Round(float f) => (float)Math.Round(f);
-		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Atan(float f) => (float)Math.Atan(f);
@@ -259,7 +241,5 @@ namespace UnityEngine
 		public static float value => (float)generator.NextDouble();
 
 		public static int Range(int min, int max) => max > min ? generator.Next(min, max) : min;
-
-		public static float Range(float min, float max) => min + (max - min) * value;
 	}
 }

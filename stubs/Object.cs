@@ -104,8 +104,6 @@ namespace UnityEngine
 
 		public Component GetComponent(string type) => components.Find(c => c.GetType().Name == type);
 
-		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
-
 		public Component AddComponent(Type type)
 		{
 			Component component = (Component)Activator.CreateInstance(type);

@@ -36,22 +36,9 @@ public class Genome
 	public virtual Genome Copy()
 	{
 		Genome copy = (Genome)MemberwiseClone();
-		copy.neurons = new GenomeNeuron[neurons.Length];
-		for (int i = 0; i < neurons.Length; i++)
-		{
-			GenomeNeuron neuron = neurons[i];
-			copy.neurons[i] = new GenomeNeuron { ntype = neuron.ntype, inputscount = neuron.inputscount, outputscount = neuron.outputscount, inputs = (float[])neuron.inputs.Clone(), inputsocc = (int[])neuron.inputsocc.Clone() };
-		}
-		copy.links = new GenomeLink[links.Length];
-		for (int i = 0; i < links.Length; i++)
-		{
-			copy.links[i] = links[i].Copy();
-		}
-		copy.limbs = new GenomeLimb[limbs.Length];
-		for (int i = 0; i < limbs.Length; i++)
-		{
-			copy.limbs[i] = limbs[i].Copy(null);
-		}
+		copy.neurons = Array.ConvertAll(neurons, neuron => new GenomeNeuron { ntype = neuron.ntype, inputscount = neuron.inputscount, outputscount = neuron.outputscount, inputs = (float[])neuron.inputs.Clone(), inputsocc = (int[])neuron.inputsocc.Clone() });
+		copy.links = Array.ConvertAll(links, link => link.Copy());
+		copy.limbs = Array.ConvertAll(limbs, limb => limb.Copy(null));
 		return copy;
 	}
 

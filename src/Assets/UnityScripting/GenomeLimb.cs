@@ -65,16 +65,8 @@ public class GenomeLimb
 		copy.Parent = parent;
 		copy.inputs = (float[])inputs.Clone();
 		copy.inputsocc = (int[])inputsocc.Clone();
-		copy.links = new GenomeLink[links.Length];
-		for (int i = 0; i < links.Length; i++)
-		{
-			copy.links[i] = links[i].Copy();
-		}
-		copy.limbs = new GenomeLimb[limbs.Length];
-		for (int i = 0; i < limbs.Length; i++)
-		{
-			copy.limbs[i] = limbs[i].Copy(copy);
-		}
+		copy.links = Array.ConvertAll(links, link => link.Copy());
+		copy.limbs = Array.ConvertAll(limbs, limb => limb.Copy(copy));
 		return copy;
 	}
 }
