@@ -23,23 +23,21 @@ namespace UnityEngine
 	{
 	}
 
+	// A unit box, scaled and turned with its object.
 	public class Collider : Component
 	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-
 		// The world-axis bounds of the rotated box.
 		public Bounds bounds
 		{
 			get
 			{
 				Transform t = transform;
-				Vector3 half = Vector3.Scale(size, t.localScale) * 0.5f;
+				Vector3 half = t.localScale * 0.5f;
 				Vector3 ax = t.rotation * new Vector3(half.x, 0f, 0f);
 				Vector3 ay = t.rotation * new Vector3(0f, half.y, 0f);
 				Vector3 az = t.rotation * new Vector3(0f, 0f, half.z);
 				Vector3 extents = new Vector3(Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x), Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y), Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
-				return new Bounds { center = t.TransformPoint(center), extents = extents };
+				return new Bounds { center = t.position, extents = extents };
 			}
 		}
 	}
@@ -193,8 +191,8 @@ namespace UnityEngine
 				if (box != null)
 				{
 					Transform t = box.transform;
-					Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.TransformPoint(box.center));
-					Vector3 half = Vector3.Scale(box.size, t.localScale) * 0.5f;
+					Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
+					Vector3 half = t.localScale * 0.5f;
 					Vector3 outside = new Vector3(Math.Max(Math.Abs(local.x) - half.x, 0f), Math.Max(Math.Abs(local.y) - half.y, 0f), Math.Max(Math.Abs(local.z) - half.z, 0f));
 					if (outside.sqrMagnitude < radius * radius)
 					{
