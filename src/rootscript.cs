@@ -291,7 +291,7 @@ public class rootscript : MonoBehaviour {
 					} else {
 						pair = (new Array(new object[] {ng[ng.length - 1], ng[ng.length - 2], }));
 						fresh.Add((ng[ng.length - 1]));
-						StartCoroutine(GenomeEvolver.newOffsprings((pair), (fresh), (0 ), ((object )(TOPOENABLED))));
+						StartCoroutine(GenomeEvolver.newOffsprings((pair), (fresh), (-1000f), ((object )(TOPOENABLED))));
 						StartCoroutine_Auto(newGenes());
 					}
 				}
@@ -343,7 +343,7 @@ public class rootscript : MonoBehaviour {
 					} else if (sett.choseng.length > (0 )) {
 						z = (0 );
 						while (z < 5) {
-							StartCoroutine(GenomeEvolver.newOffsprings(sett.choseng, fresh, (0 ), ((object )(TOPOENABLED))));
+							StartCoroutine(GenomeEvolver.newOffsprings(sett.choseng, fresh, (-1000f), ((object )(TOPOENABLED))));
 							++(z);
 						}
 					} else {

@@ -67,10 +67,15 @@ namespace UnityEngine
 			Step();
 		}
 
+		// A short press: held for five frames (0.1 s), down on the first.
 		public static void Key(string name)
 		{
 			Input.held = name;
-			Frame();
+			for (int frame = 0; frame < 5; frame++)
+			{
+				Input.down = frame == 0;
+				Frame();
+			}
 			Input.held = null;
 			Frame();
 		}
@@ -334,9 +339,12 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static string held;
+		internal static bool down;
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static bool GetKey(string name) => held == name;
+
+		public static bool GetKeyDown(string name) => down && held == name;
 
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0f;
 	}

@@ -155,4 +155,17 @@ public class CreatureTests
 		Engine.Frame();
 		Assert.Equal(Quaternion.Euler(40f, -20f, 5f), joint.targetRotation);
 	}
+
+	[Fact]
+	public void InvertScaleRotUndoesTheParentsRotation()
+	{
+		Transform parent = new GameObject("parent").transform;
+		parent.rotation = Quaternion.Euler(0f, 90f, 0f);
+		Transform child = new GameObject("child").transform;
+		child.parent = parent;
+		child.rotation = Quaternion.Euler(0f, 120f, 0f);
+		((invertScaleRot)child.gameObject.AddComponent(typeof(invertScaleRot))).Start();
+		Vector3 angles = child.eulerAngles;
+		Assert.Equal((0f, 30f, 0f), (angles.x, (float)System.Math.Round(angles.y, 3), angles.z));
+	}
 }

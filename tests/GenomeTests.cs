@@ -120,4 +120,29 @@ public class GenomeTests
 		Assert.False(UnityEngine.PlayerPrefs.HasKey("c_2"));
 		Assert.Equal(Game.Data(saved[2]), Game.Data((Genome)GenomeStore.loadGenome()[0]));
 	}
+
+	[Fact]
+	public void RemovingALimbHandsItsChildrenToItsParent()
+	{
+		UnityEngine.Random.seed = 36;
+		Genome genome = GenomeEvolver.generateGenome(1, 3, 0);
+		GenomeLimb removed = genome.limbs[0].limbs[0];
+		GenomeEvolver.removeLimb(genome, removed);
+		Assert.DoesNotContain(removed, GenomeEvolver.getLimbsAll(genome));
+		AssertParents(genome.limbs[0]);
+	}
+
+	[Fact]
+	public void CleaningLinksKeepsOneLinkToEachInputOfEveryLimb()
+	{
+		UnityEngine.Random.seed = 37;
+		Genome genome = GenomeEvolver.generateGenome(1, 3, 0);
+		GenomeLimb[] limbs = GenomeEvolver.getLimbsAll(genome);
+		int[] before = limbs.Select(limb => limb.links.Length).ToArray();
+		GenomeEvolver.linksCleanup(genome);
+		Assert.Equal(before, limbs.Select(limb => limb.links.Length));
+		genome.limbs[0].limbs[0].links = genome.limbs[0].limbs[0].links.Concat(genome.limbs[0].limbs[0].links).ToArray();
+		GenomeEvolver.linksCleanup(genome);
+		Assert.Equal(before, limbs.Select(limb => limb.links.Length));
+	}
 }

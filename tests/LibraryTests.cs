@@ -35,7 +35,7 @@ public class LibraryTests
 		Game.Library(2, 1f);
 		Engine.Click("Browse library");
 		Engine.Key("i");
-		Assert.Equal(1.1f, ((Genome)Library.genopool[0]).fitness, 4);
+		Assert.Equal(1.5f, ((Genome)Library.genopool[0]).fitness, 4);
 		Engine.Key("o");
 		Assert.Equal(0f, ((Genome)Library.genopool[0]).fitness);
 		StringWriter output = new StringWriter();
@@ -59,6 +59,18 @@ public class LibraryTests
 		Assert.True(main_menu.cont);
 		Genome chosen = (Genome)Game.Find<main_menu>("settings").choseng[0];
 		Assert.Equal(Game.Data(saved[1]), Game.Data(chosen));
+		Engine.Wait(3);
+		Assert.All(Game.Living, c => Assert.True(c.genome.generations > 50));
+	}
+
+	[Fact]
+	public void GenerationsStartFromAChosenCreatureThatWasNeverTested()
+	{
+		Game.Start(23, ("gene", 1));
+		Game.Library(1, 0f);
+		Engine.Click("Browse library");
+		Engine.Click("Choose this creature");
+		Engine.Click("start evolution");
 		Engine.Wait(3);
 		Assert.All(Game.Living, c => Assert.True(c.genome.generations > 50));
 	}

@@ -37,6 +37,8 @@ public class MenuTests
 		Engine.Key("escape");
 		Assert.True(Game.Shows("[button] Tweak training"));
 		Assert.True(Engine.running);
+		Engine.Key("escape");
+		Assert.False(Engine.running);
 	}
 
 	[Fact]
@@ -46,16 +48,19 @@ public class MenuTests
 		Engine.Click("organic skin");
 		Engine.Click("Tweak training");
 		Engine.Slide("evaluation time", 33);
+		Engine.Click("Height");
 		Engine.Click("Back to main menu");
 		Engine.Click("Exit");
 		Assert.False(Engine.running);
 		main_menu.evaltime = 20;
 		main_menu.activeSkin = 0;
+		main_menu.fitnessType = 0;
 		Engine.Load("menu");
 		Engine.Frame();
 		Assert.True(Game.Shows("*organic skin*"));
 		Engine.Click("Tweak training");
 		Assert.True(Game.Shows("[slider] 33"));
+		Assert.True(Game.Shows("*Height*"));
 	}
 
 	[Fact]

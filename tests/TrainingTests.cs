@@ -39,7 +39,7 @@ public class TrainingTests
 	public void ContinueBreedsFromTheSavedLibrary()
 	{
 		Game.Start(4, ("cont", 1));
-		Game.Library(2, 1f);
+		Game.Library(2, 0f);
 		Engine.Click("Start training");
 		Engine.Wait(4);
 		Assert.Contains(Bred(Game.Training), g => g.generations >= 50);

@@ -74,9 +74,6 @@ public class main_menu : MonoBehaviour
                 "Searching",
                 "Complex search"
             };
-            if (fitnessType == 1) {
-                fitnessType = 4;
-            }
         }
         else {
             fitnessType = Mathf.Min(fitnessType, 1);
@@ -333,7 +330,7 @@ public class main_menu : MonoBehaviour
         if (Time.timeSinceLevelLoad > 300 && Application.loadedLevelName == "menu") {
             startTraining();
         }
-        if (Input.GetKey("escape") && Application.loadedLevelName == "menu") {
+        if (Input.GetKeyDown("escape") && Application.loadedLevelName == "menu") {
             if (menucontext == "start") {
                 Application.Quit();
             }

@@ -517,6 +517,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			p = new UnityScript.Lang.Array(limb.Parent.limbs);
 			((System.Collections.CollectionBase)p).RemoveAt(i);
 			limbs = ((UnityScript.Lang.Array)limb.limbs);
+			foreach (GenomeLimb child in limb.limbs) child.Parent = limb.Parent;
 			p = p.Concat(limbs);
 			limb.Parent.limbs = ((GenomeLimb[])(p.ToBuiltin(typeof(GenomeLimb))));
 		}
@@ -701,7 +702,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			neuron = item;
 			neuron.inputsocc = (new int[3]);
 		}
-		foreach (GenomeLimb item in genome.limbs) {
+		foreach (GenomeLimb item in limbs) {
 			limb = item;
 			limb.inputsocc = (new int[4]);
 		}
