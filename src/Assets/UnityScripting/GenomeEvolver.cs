@@ -29,221 +29,125 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 	[System.NonSerialized]
 	public static object[][] neurontypes = new object[][] {new object[] {"sum", 2}, new object[] {"product", 2}, new object[] {"divide", 2}, new object[] {"sum-threshold", 3}, new object[] {"greater-than", 2}, new object[] {"sign-of", 1}, new object[] {"min", 2}, new object[] {" max", 2}, new object[] {"abs", 1}, new object[] {"interpolate", 3}, new object[] {"sin", 1}, new object[] {"cos", 1}, new object[] {"atan", 1}, new object[] {"sigmoid", 2}, new object[] {"sigmoid2", 2}, new object[] {"memory", 2}, new object[] {"oscillate-wave", 1}, new object[] {"oscillate-saw", 1}};
 	public static System.Array RemoveArr(object arr, int i, object type) {
-		UnityScript.Lang.Array list;
-		list = new UnityScript.Lang.Array(new object[] {arr});
-		((System.Collections.CollectionBase)list).RemoveAt(i);
-		UnityScript.Lang.Array source;
-		source = list;
-		object arrayType;
-		arrayType = type;
-		if (!(type is System.Type)) arrayType = ((System.Type)RuntimeServices.Coerce(arrayType, typeof(System.Type)));
-		System.Array result;
-		result = source.ToBuiltin((System.Type)arrayType);
-		return result;
+		UnityScript.Lang.Array list = new UnityScript.Lang.Array(new object[] {arr});
+		list.RemoveAt(i);
+		return list.ToBuiltin((System.Type)type);
 	}
 	public static System.Array AddArr(object arr, object item, object type) {
-		UnityScript.Lang.Array list;
-		list = new UnityScript.Lang.Array(new object[] {arr});
+		UnityScript.Lang.Array list = new UnityScript.Lang.Array(new object[] {arr});
 		list.Add(item);
-		UnityScript.Lang.Array source;
-		source = list;
-		object arrayType;
-		arrayType = type;
-		if (!(type is System.Type)) arrayType = ((System.Type)RuntimeServices.Coerce(arrayType, typeof(System.Type)));
-		System.Array result;
-		result = source.ToBuiltin((System.Type)arrayType);
-		return result;
+		return list.ToBuiltin((System.Type)type);
 	}
 	public static System.Array PushArr(object arr, object item, object type) {
-		UnityScript.Lang.Array list;
-		list = new UnityScript.Lang.Array(new object[] {arr});
+		UnityScript.Lang.Array list = new UnityScript.Lang.Array(new object[] {arr});
 		list.push(item);
-		UnityScript.Lang.Array source;
-		source = list;
-		object arrayType;
-		arrayType = type;
-		if (!(type is System.Type)) arrayType = ((System.Type)RuntimeServices.Coerce(arrayType, typeof(System.Type)));
-		System.Array result;
-		result = source.ToBuiltin((System.Type)arrayType);
-		return result;
+		return list.ToBuiltin((System.Type)type);
 	}
 	public static System.Array ConcatArr(object arr, object arr1, object type) {
-		UnityScript.Lang.Array first;
-		first = new UnityScript.Lang.Array(new object[] {arr});
-		UnityScript.Lang.Array second;
-		second = new UnityScript.Lang.Array(new object[] {arr1});
-		first = first.Concat(second);
-		UnityScript.Lang.Array source;
-		source = first;
-		object arrayType;
-		arrayType = type;
-		if (!(type is System.Type)) arrayType = ((System.Type)RuntimeServices.Coerce(arrayType, typeof(System.Type)));
-		System.Array result;
-		result = source.ToBuiltin((System.Type)arrayType);
-		return result;
+		UnityScript.Lang.Array first = new UnityScript.Lang.Array(new object[] {arr});
+		UnityScript.Lang.Array second = new UnityScript.Lang.Array(new object[] {arr1});
+		return first.Concat(second).ToBuiltin((System.Type)type);
 	}
 	public static GenomeNeuron RandomGenomeNeuron() {
-		GenomeNeuron neuron;
-		neuron = new GenomeNeuron();
+		GenomeNeuron neuron = new GenomeNeuron();
 		neuron.ntype = (UnityEngine.Random.Range(0, neurontypes.Length));
 		if (!(UnityEngine.Random.value >= 0.33f)) neuron.ntype = 14;
-		neuron.inputscount = ((int)RuntimeServices.UnboxInt32(neurontypes[(int)neuron.ntype][1]));
-		for (int i = 0; i < neuron.inputscount; i++) neuron.inputs[(int)i] = (UnityEngine.Random.value * 2 - 1);
+		neuron.inputscount = RuntimeServices.UnboxInt32(neurontypes[neuron.ntype][1]);
+		for (int i = 0; i < neuron.inputscount; i++) neuron.inputs[i] = (UnityEngine.Random.value * 2 - 1);
 		return neuron;
 	}
 	public static UnityScript.Lang.Array GetFreeInputs(GenomeNeuron[] neurons, GenomeLimb limb) {
-		UnityScript.Lang.Array results;
-		results = new UnityScript.Lang.Array();
-		int i = 0;
-		int j = 0;
-		object[] entry = new object[0];
-		i = 0;
-		for (; i < neurons.Length; i++) {
-			j = 0;
-			for (; j < (int)neurons[(int)i].inputscount; j++) if (neurons[(int)i].inputsocc[(int)j] == 0) {
-				entry = new object[] {0, i, j, neurons[(int)i].inputsocc};
-				results.Add(entry);
+		UnityScript.Lang.Array results = new UnityScript.Lang.Array();
+		for (int i = 0; i < neurons.Length; i++) {
+			for (int j = 0; j < neurons[i].inputscount; j++) if (neurons[i].inputsocc[j] == 0) {
+				results.Add(new object[] {0, i, j, neurons[i].inputsocc});
 			}
 		}
-		if (!RuntimeServices.EqualityOperator(limb, null)) {
-			j = 0;
-			for (; j < (int)limb.inputscount; j++) if (limb.inputsocc[(int)j] == 0) {
-				entry = (object[])(new UnityScript.Lang.Array(new object[] {1, 0, j, limb.inputsocc}).ToBuiltin(typeof(object)));
-				results.Add(entry);
+		if (limb != null) {
+			for (int j = 0; j < limb.inputscount; j++) if (limb.inputsocc[j] == 0) {
+				results.Add(new object[] {1, 0, j, limb.inputsocc});
 			}
 		}
 		return results;
 	}
 	public static UnityScript.Lang.Array GetOutputs(GenomeNeuron[] neurons, GenomeLimb limb) {
-		UnityScript.Lang.Array results;
-		results = new UnityScript.Lang.Array();
-		int i = 0;
-		int j = 0;
-		object[] entry = new object[0];
-		i = 0;
-		for (; i < neurons.Length; i++) {
-			j = 0;
-			for (; j < (int)neurons[(int)i].outputscount; j++) {
-				entry = new object[] {0, i, j, neurons[(int)i]};
-				results.Add(entry);
+		UnityScript.Lang.Array results = new UnityScript.Lang.Array();
+		for (int i = 0; i < neurons.Length; i++) {
+			for (int j = 0; j < neurons[i].outputscount; j++) {
+				results.Add(new object[] {0, i, j, neurons[i]});
 			}
 		}
-		if (!RuntimeServices.EqualityOperator(limb, 0)) {
-			j = 0;
-			for (; j < (int)limb.outputscount; j++) {
-				entry = new object[] {1, 0, j, limb};
-				results.Add(entry);
+		if (limb != null) {
+			for (int j = 0; j < limb.outputscount; j++) {
+				results.Add(new object[] {1, 0, j, limb});
 			}
 		}
 		return results;
 	}
 	public static void NewRandomLinkBrain(Genome b, UnityScript.Lang.Array flinks) {
 		if (flinks.length > 0) {
-			int index;
-			index = (UnityEngine.Random.Range(0, flinks.length - 1));
-			object entryObject;
-			entryObject = flinks[(int)index];
-			if (!(entryObject is UnityScript.Lang.Array)) entryObject = ((UnityScript.Lang.Array)RuntimeServices.Coerce(entryObject, typeof(UnityScript.Lang.Array)));
-			UnityScript.Lang.Array entry;
-			entry = (UnityScript.Lang.Array)entryObject;
-			object occObject;
-			occObject = entry[3];
-			if (!(occObject is int[])) occObject = ((int[])RuntimeServices.Coerce(occObject, typeof(int[])));
-			int[] occupied;
-			occupied = (int[])occObject;
-			if (occupied[(int)RuntimeServices.UnboxInt32(entry[2])] == 0) {
-				GenomeLink link;
-				link = new GenomeLink();
-				int source;
-				source = (UnityEngine.Random.Range(0, b.neurons.Length));
+			int index = UnityEngine.Random.Range(0, flinks.length - 1);
+			object[] entry = (object[])flinks[index];
+			int[] occupied = (int[])entry[3];
+			if (occupied[RuntimeServices.UnboxInt32(entry[2])] == 0) {
+				GenomeLink link = new GenomeLink();
+				int source = UnityEngine.Random.Range(0, b.neurons.Length);
 				link.weight = (UnityEngine.Random.value * 2);
 				link.inputdomain = 0;
 				link.outputdomain = 0;
 				link.inputn = source;
 				link.inputi = 0;
-				link.outputn = (int)RuntimeServices.UnboxInt32(entry[1]);
-				link.outputi = (int)RuntimeServices.UnboxInt32(entry[2]);
-				occupied[(int)RuntimeServices.UnboxInt32(entry[2])] = 1;
-				((System.Collections.CollectionBase)flinks).RemoveAt(index);
+				link.outputn = RuntimeServices.UnboxInt32(entry[1]);
+				link.outputi = RuntimeServices.UnboxInt32(entry[2]);
+				occupied[RuntimeServices.UnboxInt32(entry[2])] = 1;
+				flinks.RemoveAt(index);
 				b.links = ((GenomeLink[])(AddArr(b.links, link, typeof(GenomeLink))));
 			}
 		}
 	}
 	public static void GetRandomBrain(Genome b) {
-		int i = 0;
-		UnityScript.Lang.Array free;
-		free = null;
-		float randneurons;
-		randneurons = (UnityEngine.Random.value * MAXINITNEURONSBRAIN + 2);
-		float randlinks;
-		randlinks = (UnityEngine.Random.value * MAXINITLINKSBRAIN + 2);
-		UnityScript.Lang.Array n1;
-		n1 = new UnityScript.Lang.Array(b.neurons);
-		i = 0;
-		for (; i < randneurons; i++) {
-			GenomeNeuron n;
-			n = RandomGenomeNeuron();
-			n1.Add(n);
-		}
-		b.neurons = ((GenomeNeuron[])(n1.ToBuiltin(typeof(GenomeNeuron))));
-		free = GetFreeInputs(b.neurons, null);
-		i = 0;
-		for (; i < randlinks; i++) NewRandomLinkBrain(b, free);
+		float randneurons = (UnityEngine.Random.value * MAXINITNEURONSBRAIN + 2);
+		float randlinks = (UnityEngine.Random.value * MAXINITLINKSBRAIN + 2);
+		UnityScript.Lang.Array neurons = new UnityScript.Lang.Array(b.neurons);
+		for (int i = 0; i < randneurons; i++) neurons.Add(RandomGenomeNeuron());
+		b.neurons = ((GenomeNeuron[])(neurons.ToBuiltin(typeof(GenomeNeuron))));
+		UnityScript.Lang.Array free = GetFreeInputs(b.neurons, null);
+		for (int i = 0; i < randlinks; i++) NewRandomLinkBrain(b, free);
 	}
 	public static void NewRandomLinkLimb(Genome b, UnityScript.Lang.Array inputs, UnityScript.Lang.Array outputs, GenomeLimb limb) {
 		if (inputs.length > 0 && outputs.length > 0) {
-			int freed;
-			freed = (UnityEngine.Random.Range(0, inputs.length - 1));
-			int outd;
-			outd = (UnityEngine.Random.Range(0, outputs.length - 1));
-			object inputObject;
-			inputObject = inputs[(int)freed];
-			if (!(inputObject is UnityScript.Lang.Array)) inputObject = ((UnityScript.Lang.Array)RuntimeServices.Coerce(inputObject, typeof(UnityScript.Lang.Array)));
-			UnityScript.Lang.Array f;
-			f = (UnityScript.Lang.Array)inputObject;
-			object outputObject;
-			outputObject = outputs[(int)outd];
-			if (!(outputObject is UnityScript.Lang.Array)) outputObject = ((UnityScript.Lang.Array)RuntimeServices.Coerce(outputObject, typeof(UnityScript.Lang.Array)));
-			UnityScript.Lang.Array out1;
-			out1 = (UnityScript.Lang.Array)outputObject;
-			object occObject;
-			occObject = f[3];
-			if (!(occObject is int[])) occObject = ((int[])RuntimeServices.Coerce(occObject, typeof(int[])));
-			int[] occ;
-			occ = (int[])occObject;
-			if (occ[(int)RuntimeServices.UnboxInt32(f[2])] == 0) if (RuntimeServices.EqualityOperator(f[0], 1) || RuntimeServices.EqualityOperator(out1[0], 1)) {
-				GenomeLink newlink;
-				newlink = new GenomeLink();
-				newlink.inputdomain = (int)RuntimeServices.UnboxInt32(out1[0]);
-				newlink.inputn = (int)RuntimeServices.UnboxInt32(out1[1]);
-				newlink.inputi = (int)RuntimeServices.UnboxInt32(out1[2]);
-				newlink.outputdomain = (int)RuntimeServices.UnboxInt32(f[0]);
-				newlink.outputn = (int)RuntimeServices.UnboxInt32(f[1]);
-				newlink.outputi = (int)RuntimeServices.UnboxInt32(f[2]);
+			int inputIndex = UnityEngine.Random.Range(0, inputs.length - 1);
+			int outputIndex = UnityEngine.Random.Range(0, outputs.length - 1);
+			object[] input = (object[])inputs[inputIndex];
+			object[] output = (object[])outputs[outputIndex];
+			int[] occ = (int[])input[3];
+			if (occ[RuntimeServices.UnboxInt32(input[2])] == 0) if (RuntimeServices.EqualityOperator(input[0], 1) || RuntimeServices.EqualityOperator(output[0], 1)) {
+				GenomeLink newlink = new GenomeLink();
+				newlink.inputdomain = RuntimeServices.UnboxInt32(output[0]);
+				newlink.inputn = RuntimeServices.UnboxInt32(output[1]);
+				newlink.inputi = RuntimeServices.UnboxInt32(output[2]);
+				newlink.outputdomain = RuntimeServices.UnboxInt32(input[0]);
+				newlink.outputn = RuntimeServices.UnboxInt32(input[1]);
+				newlink.outputi = RuntimeServices.UnboxInt32(input[2]);
 				newlink.weight = ((UnityEngine.Random.value - 1) * 2);
-				occ[(int)RuntimeServices.UnboxInt32(f[2])] = 1;
-				((System.Collections.CollectionBase)inputs).RemoveAt(freed);
+				occ[RuntimeServices.UnboxInt32(input[2])] = 1;
+				inputs.RemoveAt(inputIndex);
 				limb.links = ((GenomeLink[])(AddArr(limb.links, newlink, typeof(GenomeLink))));
 			}
 		}
 	}
 	public static void newRandomLinksLimb(Genome genome, GenomeLimb limb, int linkcount) {
-		GenomeNeuron[] nps;
-		nps = new GenomeNeuron[0];
-		UnityScript.Lang.Array inputs;
-		inputs = GetFreeInputs(genome.neurons, limb);
-		UnityScript.Lang.Array outputs;
-		outputs = GetOutputs(genome.neurons, limb);
-		UnityScript.Lang.Array inputs_;
-		inputs_ = GetFreeInputs(nps, limb);
-		UnityScript.Lang.Array outputs_;
-		outputs_ = GetOutputs(nps, limb);
+		GenomeNeuron[] noNeurons = new GenomeNeuron[0];
+		UnityScript.Lang.Array inputs = GetFreeInputs(genome.neurons, limb);
+		UnityScript.Lang.Array outputs = GetOutputs(genome.neurons, limb);
+		UnityScript.Lang.Array limbInputs = GetFreeInputs(noNeurons, limb);
+		UnityScript.Lang.Array limbOutputs = GetOutputs(noNeurons, limb);
 		for (int i = 0; i < linkcount; i++) {
-			if (inputs_.length > 0 && outputs.length > 0) {
-				NewRandomLinkLimb(genome, inputs_, outputs, limb);
-				limb.links[(int)(limb.links.Length - 1)].weight = ((UnityEngine.Random.value - 15) * 30);
+			if (limbInputs.length > 0 && outputs.length > 0) {
+				NewRandomLinkLimb(genome, limbInputs, outputs, limb);
+				limb.links[limb.links.Length - 1].weight = ((UnityEngine.Random.value - 15) * 30);
 			}
-			if (inputs.length > 0 && outputs_.length > 0) NewRandomLinkLimb(genome, inputs, outputs_, limb);
+			if (inputs.length > 0 && limbOutputs.length > 0) NewRandomLinkLimb(genome, inputs, limbOutputs, limb);
 		}
 	}
 	public static GenomeLimb RandomLimb(Genome genome, object par, int limbtype) {
@@ -272,12 +176,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				limb.inputscount = 3;
 				limb.inputsocc = new int[4];
 				limb.outputscount = 7;
-				GenomeLimb child;
-				child = limb;
-				object parentObject;
-				parentObject = par;
-				if (!(par is GenomeLimb)) parentObject = ((GenomeLimb)RuntimeServices.Coerce(parentObject, typeof(GenomeLimb)));
-				child.Parent = (GenomeLimb)parentObject;
+				limb.Parent = (GenomeLimb)par;
 				limb.recursion = (UnityEngine.Random.Range(0, 2));
 				if (!(UnityEngine.Random.value <= 0.4f)) limb.recursion = 0;
 				limb.recuscale = (0.7f + UnityEngine.Random.value * 0.4f);
@@ -392,10 +291,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		for (; n > -1; n--) {
 			isolated = true;
 			for (int i = 0; i < links1.length; i++) {
-				object linkObject;
-				linkObject = links1[(int)(i)];
-				if (!(linkObject is GenomeLink)) linkObject = ((GenomeLink)RuntimeServices.Coerce(linkObject, typeof(GenomeLink)));
-				link = (GenomeLink)linkObject;
+				link = (GenomeLink)links1[i];
 				if (link.inputdomain == 0 && link.inputn == n || link.outputdomain == 0 && link.outputn == n) isolated = false;
 			}
 			if (isolated) removeNeuron(genome, n, limbs);
@@ -432,10 +328,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		l = null;
 		while (q.length > 0 && restack < 50) {
 			restack++;
-			object limbObject;
-			limbObject = q.Shift();
-			if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-			l = (GenomeLimb)limbObject;
+			l = (GenomeLimb)q.Shift();
 			q = q.Concat(new UnityScript.Lang.Array(l.limbs));
 			crew = crew.Concat(new UnityScript.Lang.Array(l.limbs));
 		}
@@ -443,9 +336,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 	}
 	public static GenomeLimb[] getLimbsAllLimb(GenomeLimb genome) {
 		UnityScript.Lang.Array q;
-		q = new UnityScript.Lang.Array();
 		UnityScript.Lang.Array crew;
-		crew = new UnityScript.Lang.Array();
 		q = new UnityScript.Lang.Array(genome.limbs);
 		crew = new UnityScript.Lang.Array(genome.limbs);
 		int restack;
@@ -454,34 +345,22 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		l = null;
 		while (q.length > 0 && restack < 50) {
 			restack++;
-			object limbObject;
-			limbObject = q.Shift();
-			if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-			l = (GenomeLimb)limbObject;
+			l = (GenomeLimb)q.Shift();
 			q = q.Concat(l.limbs);
 			crew = crew.Concat(l.limbs);
 		}
 		return ((GenomeLimb[])(crew.ToBuiltin(typeof(GenomeLimb))));
 	}
 	public static GenomeLink[] getLinksAll(Genome genome) {
-		GenomeLink link;
-		link = null;
 		GenomeLimb[] limbs;
 		limbs = getLimbsAll(genome);
 		UnityScript.Lang.Array links1;
 		links1 = new UnityScript.Lang.Array();
-		object linkObject;
-		foreach (object item in genome.links) {
-			linkObject = item;
-			if (!(item is GenomeLink)) linkObject = ((GenomeLink)RuntimeServices.Coerce(item, typeof(GenomeLink)));
-			link = (GenomeLink)linkObject;
+		foreach (GenomeLink link in genome.links) {
 			links1.Add(link);
 		}
 		foreach (GenomeLimb limb in limbs)
-		foreach (object item in limb.links) {
-			linkObject = item;
-			if (!(item is GenomeLink)) linkObject = ((GenomeLink)RuntimeServices.Coerce(item, typeof(GenomeLink)));
-			link = (GenomeLink)linkObject;
+		foreach (GenomeLink link in limb.links) {
 			links1.Add(link);
 		}
 		return ((GenomeLink[])(links1.ToBuiltin(typeof(GenomeLink))));
@@ -495,11 +374,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		q = new UnityScript.Lang.Array();
 		q = q.Concat(genome.limbs);
 		while (q.length > 0) {
-			object limbObject;
-			limbObject = q.Shift();
-			if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-			GenomeLimb l;
-			l = (GenomeLimb)limbObject;
+			GenomeLimb l = (GenomeLimb)q.Shift();
 			q = q.Concat(l.limbs);
 			sum = sum + 25 + l.inputscount + l.links.Length;
 		}
@@ -595,10 +470,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			count += counted.recursion + 1;
 		}
 		for (i = limbs.length - 1; i > -1; i--) {
-			object limbObject;
-			limbObject = limbs[(int)i];
-			if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-			limb = (GenomeLimb)limbObject;
+			limb = (GenomeLimb)limbs[i];
 			if (!(UnityEngine.Random.value >= prob) && limb.limbtype != 0) {
 				GenomeLimb lim;
 				lim = RandomLimb(genome, limb, 1);
@@ -629,11 +501,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				if (!(UnityEngine.Random.value >= modprob / limbs.length)) {
 					nlimb = limb.Copy(limb);
 					nlimb.parentpos = (RandomizeParentPos(limb.Parent.limbtype == 0));
-					object parentObject;
-					parentObject = limbs[(int)(UnityEngine.Random.Range(0, limbs.length))];
-					if (!(parentObject is GenomeLimb)) parentObject = ((GenomeLimb)RuntimeServices.Coerce(parentObject, typeof(GenomeLimb)));
-					GenomeLimb par;
-					par = (GenomeLimb)parentObject;
+					GenomeLimb par = (GenomeLimb)limbs[UnityEngine.Random.Range(0, limbs.length)];
 					nlimb.Parent = par;
 					limbps = new UnityScript.Lang.Array(par.limbs);
 					limbps.Add(nlimb);
@@ -667,11 +535,8 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			if (link.inputn > i) link.inputn = link.inputn - 1;
 			if (link.outputn > i) link.outputn = link.outputn - 1;
 		}
-		foreach (object item in limbs) {
-			object limbObject;
-			limbObject = item;
-			if (!(item is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(item, typeof(GenomeLimb)));
-			limb = (GenomeLimb)limbObject;
+		foreach (GenomeLimb item in limbs) {
+			limb = item;
 			for (index = (limb.links.Length - 1); index > -1; index--) {
 				link = limb.links[(int)index];
 				if (link.inputdomain == 0 && link.inputn == i) {
@@ -832,10 +697,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				nlinks = (GetFreeInputs(genome.neurons, null));
 				if (nlinks.length > 0) {
 					il = (UnityEngine.Random.Range(0, nlinks.length - 1));
-					object freeObject;
-					freeObject = nlinks[(int)il];
-					if (!(freeObject is UnityScript.Lang.Array)) freeObject = ((UnityScript.Lang.Array)RuntimeServices.Coerce(freeObject, typeof(UnityScript.Lang.Array)));
-					nnlinks = (UnityScript.Lang.Array)freeObject;
+					nnlinks = (object[])nlinks[il];
 					n10 = (RuntimeServices.UnboxInt32(nnlinks[1]));
 					n20 = (RuntimeServices.UnboxInt32(nnlinks[2]));
 					if (genome.neurons[(int)n10].inputsocc[(int)n20] == 0) {
@@ -868,14 +730,8 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 					new_q = GetFreeInputs(new GenomeNeuron[0], limb);
 					new_crew = (GetFreeInputs(genome.neurons, limb).Concat(new_q).Concat(new_q).Concat(new_q).Concat(new_q).Concat(new_q));
 					if (new_crew.length > 0) {
-						object inputObject;
-						inputObject = new_crew[(int)(UnityEngine.Random.Range(0, new_crew.length - 1))];
-						if (!(inputObject is object[])) inputObject = ((object[])RuntimeServices.Coerce(inputObject, typeof(object[])));
-						new_inp = (object[])inputObject;
-						object occObject;
-						occObject = new_inp[3];
-						if (!(occObject is int[])) occObject = ((int[])RuntimeServices.Coerce(occObject, typeof(int[])));
-						i_mem = (int[])occObject;
+						new_inp = (object[])new_crew[UnityEngine.Random.Range(0, new_crew.length - 1)];
+						i_mem = (int[])new_inp[3];
 						if (i_mem[(int)RuntimeServices.UnboxInt32(new_inp[2])] == 0) {
 							link.outputdomain = (int)RuntimeServices.UnboxInt32(new_inp[0]);
 							link.outputn = (int)RuntimeServices.UnboxInt32(new_inp[1]);
@@ -888,10 +744,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 					new_q = GetOutputs(new GenomeNeuron[0], limb);
 					new_crew = (GetOutputs(genome.neurons, limb).Concat(new_q).Concat(new_q).Concat(new_q).Concat(new_q).Concat(new_q));
 					if (new_crew.length > 0) {
-						object outputObject;
-						outputObject = new_crew[(int)(UnityEngine.Random.Range(0, new_crew.length - 1))];
-						if (!(outputObject is UnityScript.Lang.Array)) outputObject = ((UnityScript.Lang.Array)RuntimeServices.Coerce(outputObject, typeof(UnityScript.Lang.Array)));
-						nnlinks = (UnityScript.Lang.Array)outputObject;
+						nnlinks = (object[])new_crew[UnityEngine.Random.Range(0, new_crew.length - 1)];
 						link.inputdomain = (int)RuntimeServices.UnboxInt32(nnlinks[0]);
 						link.inputn = (int)RuntimeServices.UnboxInt32(nnlinks[1]);
 						link.inputi = (int)RuntimeServices.UnboxInt32(nnlinks[2]);
@@ -958,25 +811,14 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		mex = UnityEngine.Mathf.Round(UnityEngine.Random.Range(0, orglimbs1.length));
 		float mex2;
 		mex2 = UnityEngine.Mathf.Round(UnityEngine.Random.Range(1, orglimbs2.length));
-		object dadObject;
-		dadObject = orglimbs1[(int)mex];
-		if (!(dadObject is GenomeLimb)) dadObject = ((GenomeLimb)RuntimeServices.Coerce(dadObject, typeof(GenomeLimb)));
-		GenomeLimb dad_limb;
-		dad_limb = (GenomeLimb)dadObject;
-		object momObject;
-		momObject = orglimbs2[(int)mex2];
-		if (!(momObject is GenomeLimb)) momObject = ((GenomeLimb)RuntimeServices.Coerce(momObject, typeof(GenomeLimb)));
-		GenomeLimb mom_limb;
-		mom_limb = (GenomeLimb)momObject;
+		GenomeLimb dad_limb = (GenomeLimb)orglimbs1[(int)mex];
+		GenomeLimb mom_limb = (GenomeLimb)orglimbs2[(int)mex2];
 		UnityScript.Lang.Array lis;
 		int j;
 		if (UnityEngine.Random.value < 0.5f) {
 			lis = ((UnityScript.Lang.Array)getLimbsAllLimb(dad_limb));
 			for (j = lis.length - 1; j > -1; j--) {
-				object limbObject;
-				limbObject = lis[(int)j];
-				if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-				removeLimb(genome1, (GenomeLimb)limbObject);
+				removeLimb(genome1, (GenomeLimb)lis[j]);
 			}
 		}
 		mom_limb.parentpos = (RandomizeParentPos(dad_limb.limbtype == 0));
@@ -1081,20 +923,14 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		if (sourcepool.length <= 0) yield break;
 		while (foundA == 0 || foundB == 0) {
 			index = UnityEngine.Random.Range(0, sourcepool.length);
-			object candidateObject;
-			candidateObject = sourcepool[(int)index];
-			if (!(candidateObject is Genome)) candidateObject = ((Genome)RuntimeServices.Coerce(candidateObject, typeof(Genome)));
-			candidate = (Genome)candidateObject;
+			candidate = (Genome)sourcepool[index];
 			if (!(candidate.fitness * UnityEngine.Random.value <= minfitness / 1.5f)) {
 				parentA = candidate;
 				foundA = 1;
 			}
 			index = UnityEngine.Random.Range(0, sourcepool.length);
 			if (!(candidate.fitness * UnityEngine.Random.value <= minfitness / 1.5f)) {
-				object partnerObject;
-				partnerObject = sourcepool[(int)index];
-				if (!(partnerObject is Genome)) partnerObject = ((Genome)RuntimeServices.Coerce(partnerObject, typeof(Genome)));
-				parentB = (Genome)partnerObject;
+				parentB = (Genome)sourcepool[index];
 				foundB = 1;
 			}
 		}
@@ -1126,11 +962,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			yield return null;
 		}
 		for (index = 0; index < offspring.length; index++) {
-			object childObject;
-			childObject = offspring[(int)index];
-			if (!(childObject is Genome)) childObject = ((Genome)RuntimeServices.Coerce(childObject, typeof(Genome)));
-			Genome child;
-			child = (Genome)childObject;
+			Genome child = (Genome)offspring[index];
 			if (child.limbs[0].limbs.Length > 0 && getLimbsAll(child).Length <= MAXLIMBS) targetpool.Add(offspring[(int)index]);
 		}
 	}
@@ -1208,21 +1040,15 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		return false;
 	}
 	public static void checkLimbsScale(Genome genome) {
-		bool cond;
-		cond = true;
 		UnityScript.Lang.Array limbs;
 		limbs = ((UnityScript.Lang.Array)getLimbsAll(genome));
 		GenomeLimb l;
 		l = null;
 		int i;
-		i = 0;
 		i = 1;
 		for (; i < limbs.length; i++) {
-			object limbObject;
-			limbObject = limbs[(int)i];
-			if (!(limbObject is GenomeLimb)) limbObject = ((GenomeLimb)RuntimeServices.Coerce(limbObject, typeof(GenomeLimb)));
-			l = (GenomeLimb)limbObject;
-			if (l.symm == cond) {
+			l = (GenomeLimb)limbs[i];
+			if (l.symm) {
 				if (!(UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x) >= l.scale.x / 2) && !(UnityEngine.Mathf.Abs(l.parentpos.x) >= 0.5f)) if (!(UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x * 2) <= 0.1f)) l.scale.x = (UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x * 2)); else l.symm = false;
 				if (!(UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x) >= l.scale.z / 2) && !(UnityEngine.Mathf.Abs(l.parentpos.x) >= 0.5f)) if (!(UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x * 2) <= 0.1f)) l.scale.z = (UnityEngine.Mathf.Abs(l.parentpos.x * l.Parent.scale.x * 2)); else l.symm = false;
 			}
@@ -1283,15 +1109,11 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		checkLimbsSiblings(genome);
 		return genome;
 	}
-	public static bool similar(float a, float b) => (!(!(a * 1.2f <= b) && !(b <= a * 0.8f)) ? 0 : 1) != 0;
+	public static bool similar(float a, float b) => !(a * 1.2f <= b) && !(b <= a * 0.8f);
 	public static UnityScript.Lang.Array findStrain(UnityScript.Lang.Array pool, int protoindex, float simlimit) {
 		Genome genome2;
 		genome2 = null;
-		object protoObject;
-		protoObject = pool[(int)protoindex];
-		if (!(protoObject is Genome)) protoObject = ((Genome)RuntimeServices.Coerce(protoObject, typeof(Genome)));
-		Genome genome1;
-		genome1 = (Genome)protoObject;
+		Genome genome1 = (Genome)pool[protoindex];
 		GenomeLimb[] limbs1;
 		limbs1 = getLimbsAll(genome1);
 		GenomeLimb[] limbs2;
@@ -1312,10 +1134,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		max = 0;
 		h = 0;
 		for (; h < pool.length; h++) {
-			object genomeObject;
-			genomeObject = pool[(int)h];
-			if (!(genomeObject is Genome)) genomeObject = ((Genome)RuntimeServices.Coerce(genomeObject, typeof(Genome)));
-			genome2 = (Genome)genomeObject;
+			genome2 = (Genome)pool[h];
 			limbs2 = getLimbsAll(genome2);
 			vsc = 0;
 			max = 0;
@@ -1366,14 +1185,8 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		int t;
 		for (i = 0; i < (int)pool.length * 5; i++) {
 			for (t = 0; t < (int)pool.length - 1; t++) {
-				object firstObject;
-				firstObject = pool[(int)t];
-				if (!(firstObject is Genome)) firstObject = ((Genome)RuntimeServices.Coerce(firstObject, typeof(Genome)));
-				g1 = (Genome)firstObject;
-				object secondObject;
-				secondObject = pool[(int)(t + 1)];
-				if (!(secondObject is Genome)) secondObject = ((Genome)RuntimeServices.Coerce(secondObject, typeof(Genome)));
-				g2 = (Genome)secondObject;
+				g1 = (Genome)pool[t];
+				g2 = (Genome)pool[t + 1];
 				if (!(g1.fitness * UnityEngine.Mathf.Min(5, g1.tests) >= g2.fitness * UnityEngine.Mathf.Min(5, g2.tests))) {
 					pool[(int)t] = pool[(int)(t + 1)];
 					pool[(int)(t + 1)] = g1;
@@ -1386,10 +1199,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		i = 0;
 		Genome gg;
 		for (i = 0; i < (int)pool.length; i++) {
-			object genomeObject;
-			genomeObject = pool[(int)i];
-			if (!(genomeObject is Genome)) genomeObject = ((Genome)RuntimeServices.Coerce(genomeObject, typeof(Genome)));
-			gg = (Genome)genomeObject;
+			gg = (Genome)pool[i];
 			if (RuntimeServices.EqualityOperator(g, gg)) ((System.Collections.CollectionBase)pool).RemoveAt(i);
 		}
 	}
@@ -1399,10 +1209,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		Genome gg;
 		gg = null;
 		for (i = 0; i < (int)pool.length; i++) {
-			object genomeObject;
-			genomeObject = pool[(int)i];
-			if (!(genomeObject is Genome)) genomeObject = ((Genome)RuntimeServices.Coerce(genomeObject, typeof(Genome)));
-			gg = (Genome)genomeObject;
+			gg = (Genome)pool[i];
 			if (RuntimeServices.EqualityOperator(g, gg)) return i;
 		}
 		return 0;
@@ -1420,10 +1227,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		while (pool.length > 0) {
 			strained = findStrain(pool, 0, (RuntimeServices.UnboxSingle(simprobability)));
 			for (i = 0; i < (int)strained.length; i++) {
-				object genomeObject;
-				genomeObject = strained[(int)i];
-				if (!(genomeObject is Genome)) genomeObject = ((Genome)RuntimeServices.Coerce(genomeObject, typeof(Genome)));
-				g = (Genome)genomeObject;
+				g = (Genome)strained[i];
 				removeFromPool(g, pool);
 				newpool.Add(g);
 			}
@@ -1447,10 +1251,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			if (newpool.length > 1) {
 				i = 1;
 				for (; i < (int)newpool.length; i++) {
-					object genomeObject;
-					genomeObject = newpool[(int)i];
-					if (!(genomeObject is Genome)) genomeObject = ((Genome)RuntimeServices.Coerce(genomeObject, typeof(Genome)));
-					g = (Genome)genomeObject;
+					g = (Genome)newpool[i];
 					removeFromPool(g, pool);
 				}
 			}
