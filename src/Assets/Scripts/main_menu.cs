@@ -281,11 +281,11 @@ public class main_menu : MonoBehaviour
     public void startMenu ()
     {
         int height = 30;
-        int width = Screen.width / 2 - 80;
-        int startX = Screen.height / 2 - 140;
+        int startX = Screen.width / 2 - 80;
+        int startY = Screen.height / 2 - 140;
         int menuWidth = 160;
         int menuHeight = 280;
-        GUILayout.BeginArea(new Rect(width, startX, menuWidth, menuHeight));
+        GUILayout.BeginArea(new Rect(startX, startY, menuWidth, menuHeight));
         if (GUILayout.Button("Start training", new GUILayoutOption[]{GUILayout.Height(height)})) {
             startTraining();
         }

@@ -334,11 +334,11 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		}
 		return ((GenomeLimb[])(crew.ToBuiltin(typeof(GenomeLimb))));
 	}
-	public static GenomeLimb[] getLimbsAllLimb(GenomeLimb genome) {
+	public static GenomeLimb[] getLimbsAllLimb(GenomeLimb limb) {
 		UnityScript.Lang.Array q;
 		UnityScript.Lang.Array crew;
-		q = new UnityScript.Lang.Array(genome.limbs);
-		crew = new UnityScript.Lang.Array(genome.limbs);
+		q = new UnityScript.Lang.Array(limb.limbs);
+		crew = new UnityScript.Lang.Array(limb.limbs);
 		int restack;
 		restack = 0;
 		GenomeLimb l;
@@ -639,10 +639,10 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		int i_offy;
 		int i_offx;
 		int[] i_mem;
-		int il;
+		int index;
 		UnityScript.Lang.Array nnlinks;
-		int n10;
-		int n20;
+		int freen;
+		int freei;
 		foreach (GenomeNeuron item in genome.neurons) {
 			neuron = item;
 			if (!(UnityEngine.Random.value >= prob)) {
@@ -696,15 +696,15 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			if (!(UnityEngine.Random.value >= prob)) {
 				nlinks = (GetFreeInputs(genome.neurons, null));
 				if (nlinks.length > 0) {
-					il = (UnityEngine.Random.Range(0, nlinks.length - 1));
-					nnlinks = (object[])nlinks[il];
-					n10 = (RuntimeServices.UnboxInt32(nnlinks[1]));
-					n20 = (RuntimeServices.UnboxInt32(nnlinks[2]));
-					if (genome.neurons[(int)n10].inputsocc[(int)n20] == 0) {
+					index = (UnityEngine.Random.Range(0, nlinks.length - 1));
+					nnlinks = (object[])nlinks[index];
+					freen = (RuntimeServices.UnboxInt32(nnlinks[1]));
+					freei = (RuntimeServices.UnboxInt32(nnlinks[2]));
+					if (genome.neurons[freen].inputsocc[freei] == 0) {
 						genome.neurons[(int)link.outputn].inputsocc[(int)link.outputi] = 0;
-						link.outputn = n10;
-						link.outputi = n20;
-						genome.neurons[(int)n10].inputsocc[(int)n20] = 1;
+						link.outputn = freen;
+						link.outputi = freei;
+						genome.neurons[freen].inputsocc[freei] = 1;
 					} else UnityEngine.MonoBehaviour.print("wrong input passed");
 				}
 			}
@@ -934,8 +934,8 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				foundB = 1;
 			}
 		}
-		float crossoverChance;
-		crossoverChance = 0.75f;
+		float mutationChance;
+		mutationChance = 0.75f;
 		yield return null;
 		parentA = parentA.Copy();
 		yield return null;
@@ -943,7 +943,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		yield return null;
 		yield return null;
 		yield return null;
-		if (UnityEngine.Random.value < crossoverChance) {
+		if (UnityEngine.Random.value < mutationChance) {
 			yield return null;
 			yield return null;
 			offspring = ((UnityScript.Lang.Array)mutate(parentA, RuntimeServices.UnboxBoolean(TOPOENABLED)));
@@ -1126,8 +1126,8 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		limb1 = null;
 		GenomeLimb limb2;
 		limb2 = null;
-		UnityScript.Lang.Array distance;
-		distance = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array strain;
+		strain = new UnityScript.Lang.Array();
 		float vsc;
 		vsc = 0;
 		float max;
@@ -1172,9 +1172,9 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				max += 1;
 			}
 			max += 2 * UnityEngine.Mathf.Abs(limbs2.Length - limbs1.Length);
-			if (!(vsc / max <= simlimit)) distance.Add(genome2);
+			if (!(vsc / max <= simlimit)) strain.Add(genome2);
 		}
-		return distance;
+		return strain;
 	}
 	public static void sortByFitness(UnityScript.Lang.Array pool) {
 		int i;

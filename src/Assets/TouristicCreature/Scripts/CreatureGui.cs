@@ -61,11 +61,11 @@ public class CreatureGui : MonoBehaviour {
     	
     	if(rootscript.genapproach){
     		 var limi=Root.fitnesslimits(Root.championpool);
-   			 float ffmin=(float)limi[1];
+   			 float ffmax=(float)limi[1];
    			 
    			
    			 foreach(Genome seed in Root.championpool ){
-   				if(seed.fitness>ffmin*0.9999f){
+   				if(seed.fitness>ffmax*0.9999f){
    					Debug.Log("saving from champion pool");
    					GenomeStore.saveSingle(seed);
    					
