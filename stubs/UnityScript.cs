@@ -2,7 +2,6 @@
 // written for this project: the members that the game's converted scripts call, with the semantics they rely on.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityScript.Lang
 {
@@ -98,22 +97,5 @@ namespace Boo.Lang.Runtime
 		public static int UnboxInt32(object value) => Convert.ToInt32(value);
 
 		public static bool UnboxBoolean(object value) => Convert.ToBoolean(value);
-
-		// Converts value to toType through the implicit conversion that toType declares.
-		public static object Coerce(object value, Type toType)
-		{
-			if (value == null || toType.IsInstanceOfType(value))
-			{
-				return value;
-			}
-			foreach (MethodInfo method in toType.GetMethods(BindingFlags.Public | BindingFlags.Static))
-			{
-				if (method.Name == "op_Implicit" && method.ReturnType == toType && method.GetParameters()[0].ParameterType.IsInstanceOfType(value))
-				{
-					return method.Invoke(null, new object[] { value });
-				}
-			}
-			return Convert.ChangeType(value, toType);
-		}
 	}
 }
