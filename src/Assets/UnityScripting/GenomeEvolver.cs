@@ -640,7 +640,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		int i_offx;
 		int[] i_mem;
 		int index;
-		UnityScript.Lang.Array nnlinks;
+		object[] nnlinks;
 		int freen;
 		int freei;
 		foreach (GenomeNeuron item in genome.neurons) {
