@@ -47,6 +47,7 @@ public class rootscript : MonoBehaviour {
 	public Creature champion;
 	public bool spectChampion = (false);
 	private Array ng;
+	private bool cleaning = (false);
 
 	public virtual void Awake() {
 		GameObject cspot = default(GameObject) ;
@@ -211,6 +212,7 @@ public class rootscript : MonoBehaviour {
 			pool.RemoveAt((int )(data[4]));
 			++(i);
 		}
+		cleaning = (false);
 		yield break;
 	}
 	public virtual void keepPopulation() {
@@ -298,7 +300,8 @@ public class rootscript : MonoBehaviour {
 				++(z);
 			}
 		}
-		if (genopool.length > genopoolsize) {
+		if (genopool.length > genopoolsize && !(cleaning)) {
+			cleaning = (true);
 			StartCoroutine(cleanGenes((genopool), ((int )(genopool.length / 4 )))); 
 		} else if (genopool.length > (10 )) {
 			Array limits = fitnesslimits((genopool));
@@ -317,9 +320,9 @@ public class rootscript : MonoBehaviour {
 				minfitness = ((float )(poollimits[0]));
 				if (!(UnityEngine.Random.value <= 0.33f)) {
 					if (generations > (1 )) {
-						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length - 1 )))) ]));
-						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length - 1 )))) ]));
-						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length - 1 )))) ]));
+						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length )))) ]));
+						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length )))) ]));
+						genopool.Add((championpool[UnityEngine.Random.Range((0), (((int )(championpool.length )))) ]));
 					}
 				}
 				z = ((int )((float )(poollimits[1])));

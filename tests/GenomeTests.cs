@@ -145,4 +145,74 @@ public class GenomeTests
 		GenomeEvolver.linksCleanup(genome);
 		Assert.Equal(before, limbs.Select(limb => limb.links.Length));
 	}
+
+	[Fact]
+	public void MorphologicalMutationReshapesEveryLimbAndLeavesOneOfFourOnTheSameSpot()
+	{
+		UnityEngine.Random.seed = 38;
+		Genome genome = GenomeEvolver.generateGenome(2, 2, 0);
+		GenomeLimb[] limbs = GenomeEvolver.getLimbsAll(genome);
+		float[] rots = limbs.Select(limb => limb.rot).ToArray();
+		GenomeEvolver.morphologicalMutate(genome, 1f);
+		Assert.All(limbs.Zip(rots), pair => Assert.NotEqual(pair.Second, pair.First.rot));
+		GenomeLimb root = genome.limbs[0];
+		root.limbs = Enumerable.Range(0, 4).Select(i => root.limbs[0].Copy(root)).ToArray();
+		foreach (GenomeLimb leg in root.limbs)
+		{
+			leg.scale = new UnityEngine.Vector3(0.1f, 0.5f, 0.1f);
+			leg.limbs = new GenomeLimb[0];
+		}
+		GenomeEvolver.checkLimbsSiblings(genome);
+		Assert.Single(root.limbs);
+	}
+
+	[Fact]
+	public void BreedingTakesBothParentsFromTheFit()
+	{
+		UnityEngine.Random.seed = 39;
+		Genome fit = GenomeEvolver.generateGenome(2, 2, 0);
+		fit.fitness = 1f;
+		fit.generations = 10;
+		Genome unfit = GenomeEvolver.generateGenome(2, 2, 0);
+		unfit.generations = 20;
+		Array offspring = new Array();
+		for (int i = 0; i < 20; i++)
+		{
+			System.Collections.IEnumerator breeding = GenomeEvolver.newOffsprings(new Array(fit, unfit), offspring, 0f, false);
+			while (breeding.MoveNext())
+			{
+			}
+		}
+		Assert.Contains(offspring.Cast<Genome>(), child => child.generations == 10);
+		Assert.All(offspring.Cast<Genome>(), child => Assert.True(child.generations < 20));
+	}
+
+	[Fact]
+	public void ANewNeuronTakesOverALinkThatKeepsItsSource()
+	{
+		UnityEngine.Random.seed = 3;
+		Genome genome = GenomeEvolver.generateGenome(1, 1, 0);
+		int links = genome.links.Length;
+		GenomeEvolver.newNeuron(genome);
+		int added = genome.neurons.Length - 1;
+		Assert.Equal(links + 1, genome.links.Length);
+		Assert.Equal(added, genome.links[links].outputn);
+		Assert.NotEqual(added, genome.links[links].inputn);
+	}
+
+	[Fact]
+	public void RemovingANeuronDropsALimbLinkThatLoopsOnItAndNoOther()
+	{
+		UnityEngine.Random.seed = 41;
+		Genome genome = GenomeEvolver.generateGenome(1, 1, 0);
+		GenomeLimb[] limbs = GenomeEvolver.getLimbsAll(genome);
+		GenomeLimb leg = limbs[1];
+		GenomeLink loop = new GenomeLink();
+		GenomeLink sensor = new GenomeLink();
+		sensor.inputdomain = 1;
+		sensor.outputdomain = 1;
+		leg.links = new[] { loop, sensor };
+		GenomeEvolver.removeNeuron(genome, 0, limbs);
+		Assert.Equal(new[] { sensor }, leg.links);
+	}
 }

@@ -105,4 +105,25 @@ public class LibraryTests
 		Assert.Equal("menu", Application.loadedLevelName);
 		Assert.Equal(Game.Data(saved[2]), Game.Data((Genome)GenomeStore.loadGenome()[0]));
 	}
+
+	[Fact]
+	public void RevertClearsTheChoicesAndTheLastCreatureIsKept()
+	{
+		Game.Start(24);
+		Genome[] saved = Game.Library(2, 1f);
+		Engine.Click("Browse library");
+		Engine.Click("show next");
+		Engine.Click("Choose this creature");
+		Engine.Click("show previous");
+		Engine.Click("trash this creature");
+		Assert.True(Game.Shows("[image]"));
+		Engine.Click("revert library changes");
+		Assert.Equal(Game.Data(saved[0]), Shown);
+		Assert.False(Game.Shows("[image]"));
+		Engine.Click("trash this creature");
+		Engine.Click("trash this creature");
+		Assert.Equal(1, Library.genopool.length);
+		Engine.Click("show next");
+		Assert.Equal(Game.Data(saved[1]), Shown);
+	}
 }

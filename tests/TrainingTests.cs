@@ -21,6 +21,24 @@ public class TrainingTests
 	}
 
 	[Fact]
+	public void AFullGenofondLosesAQuarterEvenWhenTicksComeFasterThanTheCleanup()
+	{
+		Game.Train(10);
+		rootscript root = Game.Training;
+		for (int i = 0; i < 24; i++)
+		{
+			Genome genome = GenomeEvolver.generateGenome(2, 2, 0);
+			genome.fitness = i;
+			root.genopool.Add(genome);
+		}
+		root.carecontinuous();
+		root.carecontinuous();
+		Engine.Wait(1);
+		Assert.Equal(18, root.genopool.length);
+		Assert.Equal(6f, root.genopool.Cast<Genome>().Min(g => g.fitness));
+	}
+
+	[Fact]
 	public void GenerationsEvolutionMovesToGenerationTwo()
 	{
 		Game.Train(3, ("gene", 1));

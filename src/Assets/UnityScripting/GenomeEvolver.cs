@@ -406,7 +406,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		limbs = getLimbsAll(genome);
 		prob *= 3;
 		i = 0;
-		for (; i < limbs.Length - 1; i++) {
+		for (; i < limbs.Length; i++) {
 			limb = limbs[(int)i];
 			if (!(UnityEngine.Random.value >= prob * 2) && limb.limbtype != 0) limb.parentpos = (MutateParentPos(limb.parentpos, limb.Parent.limbtype == 0));
 			if (!(UnityEngine.Random.value >= prob * 2)) limb.recupos = (MutateParentPos(limb.recupos, false));
@@ -542,6 +542,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				if (link.inputdomain == 0 && link.inputn == i) {
 					limb.inputsocc[(int)link.outputi] = 0;
 					limb.links = ((GenomeLink[])(RemoveArr(limb.links, index, typeof(GenomeLink))));
+					continue;
 				}
 				if (link.outputdomain == 0 && link.outputn == i) {
 					genome.neurons[(int)link.outputn].inputsocc[(int)link.outputi] = 0;
@@ -604,8 +605,10 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 		link.outputn = genome.neurons.Length - 1;
 		link.outputi = (UnityEngine.Random.Range(0, neuron.inputscount - 1));
 		neuron.inputsocc[(int)link.outputi] = 1;
+		GenomeLink first = link;
 		NewRandomLinkBrain(genome, link_inputs);
 		link = genome.links[(int)(genome.links.Length - 1)];
+		if (link != first)
 		link.inputn = genome.neurons.Length - 1;
 	}
 	public static void neuralMutate(Genome genome, float prob) {
@@ -733,6 +736,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 						new_inp = (object[])new_crew[UnityEngine.Random.Range(0, new_crew.length - 1)];
 						i_mem = (int[])new_inp[3];
 						if (i_mem[(int)RuntimeServices.UnboxInt32(new_inp[2])] == 0) {
+							if (link.outputdomain == 0) genome.neurons[link.outputn].inputsocc[link.outputi] = 0; else limb.inputsocc[link.outputi] = 0;
 							link.outputdomain = (int)RuntimeServices.UnboxInt32(new_inp[0]);
 							link.outputn = (int)RuntimeServices.UnboxInt32(new_inp[1]);
 							link.outputi = (int)RuntimeServices.UnboxInt32(new_inp[2]);
@@ -792,9 +796,11 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 			if (!(UnityEngine.Random.value >= prob * 2.5f) && limb.limbtype != 0) {
 				morph = limbs[(int)(UnityEngine.Random.Range(1, limbs.Length - 1))];
 				if (!RuntimeServices.EqualityOperator(morph, limb) && morph.links.Length > 0) {
+					foreach (GenomeLink old in limb.links) if (old.outputdomain == 0) genome.neurons[old.outputn].inputsocc[old.outputi] = 0; else limb.inputsocc[old.outputi] = 0;
 					limb.links = (new GenomeLink[0]);
 					i = 0;
-					for (; i < morph.links.Length - 1; i++) if (morph.links[(int)i].outputdomain == 1) limb.links = ((GenomeLink[])(AddArr(limb.links, morph.links[(int)i].Copy(), typeof(GenomeLink))));
+					for (; i < morph.links.Length; i++) if (morph.links[(int)i].outputdomain == 1) limb.links = ((GenomeLink[])(AddArr(limb.links, morph.links[(int)i].Copy(), typeof(GenomeLink))));
+					foreach (GenomeLink copied in limb.links) limb.inputsocc[copied.outputi] = 1;
 				}
 			}
 			if (!(UnityEngine.Random.value >= prob)) limb.fromsym = !limb.fromsym;
@@ -929,6 +935,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 				foundA = 1;
 			}
 			index = UnityEngine.Random.Range(0, sourcepool.length);
+			candidate = (Genome)sourcepool[index];
 			if (!(candidate.fitness * UnityEngine.Random.value <= minfitness / 1.5f)) {
 				parentB = (Genome)sourcepool[index];
 				foundB = 1;
@@ -1031,7 +1038,7 @@ public class GenomeEvolver : UnityEngine.MonoBehaviour {
 					}
 					if (remove) {
 						removeLimb(genome, l2);
-						k--;
+						if (k < j) j--;
 						remove = false;
 					}
 				}

@@ -392,7 +392,7 @@ public class creaturecare : MonoBehaviour
 		int attempts = 100;
 		while (true)
 		{
-			if (!(gameObject != null) && attempts <= 1)
+			if (!(gameObject != null) || attempts <= 1)
 			{
 				break;
 			}

@@ -195,6 +195,7 @@ public class libraryBrowse : MonoBehaviour {
 		   	Application.LoadLevel("trainground");
 				break;	
 		case 4: //trash this creature
+				if(genopool.length>1)
 				if(CreatureCare.activeCreature.brain != null){ 
 					GenomeEvolver.removeFromPool(CreatureCare.activeCreature.genome,genopool);
 					if(useStrains!=0){GenomeEvolver.removeFromPool(CreatureCare.activeCreature.genome,strain);}
@@ -220,6 +221,7 @@ public class libraryBrowse : MonoBehaviour {
 		case 6:
 			if(CreatureCare.activeCreature.brain != null){ CreatureCare.killCreature(CreatureCare.activeCreature);}
 			genopool = GenomeStore.loadGenome();
+			chosen = new bool[genopool.length];
 			if(useStrains!=0){addStrain();}else{g=(Genome)genopool[cspect]; addC(new Vector3(0,0,0),g);}
 			break;	
 			
